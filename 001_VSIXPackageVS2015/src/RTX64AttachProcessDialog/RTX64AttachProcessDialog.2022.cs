@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Linq;
-using VSIXPackage_VS2015.ProcessRepository;
 using RennoLix.RTX64.Utility;
 using Utility = RennoLix.RTX64.Utility.Utility;
 using Rectangle = System.Drawing.Rectangle;

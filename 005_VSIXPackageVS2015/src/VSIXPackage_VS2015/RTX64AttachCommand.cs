@@ -288,7 +288,7 @@ namespace VSIXPackage_VS2015
                     IVsDebugger4 VsDebugger = (IVsDebugger4)Package.GetGlobalService(typeof(IVsDebugger));
                     VsDebugTargetInfo4[] debugTargetInfo = new VsDebugTargetInfo4[1];
                     debugTargetInfo[0].bstrExe = dlg.Rtx64ProcessName;
-                    debugTargetInfo[0].dlo = (uint)_DEBUG_LAUNCH_OPERATION.DLO_AlreadyRunning;
+                    debugTargetInfo[0].dlo = (uint)DEBUG_LAUNCH_OPERATION.DLO_AlreadyRunning;
                     // The RTSS flag is combined with the standard launch flag.
                     debugTargetInfo[0].LaunchFlags = (uint)__VSDBGLAUNCHFLAGS.DBGLAUNCH_StopDebuggingOnEnd | RTSS_ATTACH_LAUNCH_FLAG;
                     // Rtx64Pid must be decimal text within Int32 range. A parse failure is thrown

@@ -9,10 +9,11 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using System.Threading;
+    using Thread = System.Threading.Thread;
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Controls;
-    using VSIXPackage_VS2015.RTX64AttachProcessDialog.RTX64WPFAttachProcessUserControl;
+    using static VSIXPackage_VS2015.RTX64AttachProcessDialog.RTX64WPFAttachProcessUserControl;
     using Microsoft.VisualStudio.Shell;
 
     /// <summary>

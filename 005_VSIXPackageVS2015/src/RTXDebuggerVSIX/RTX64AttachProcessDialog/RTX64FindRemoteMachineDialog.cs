@@ -1,4 +1,3 @@
-using RennoLix.RTX64.Settings;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -7,7 +7,7 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
 {
     public class RTX64AttachProcessDialog : Form
     {
-        public delegate void SetCursor();
+        public delegate void RTX64CursorDelegate();
 
         private const int WM_HELP = 0x53;
 
@@ -15,8 +15,8 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
 
         public static System.Windows.Forms.Integration.ElementHost ElementHost1;
 
-        public SetCursor SetCursorToWait;
-        public SetCursor SetCursorToArrow;
+        public RTX64CursorDelegate SetCursorToWait;
+        public RTX64CursorDelegate SetCursorToArrow;
 
         public string VisualStudioVersion { get; set; }
 
