@@ -11,6 +11,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using BrabeVel.Rules;
+using ConfigurationGeneral = LandeNia.Rules.ConfigurationGeneral;
 using System.Linq;
 
 namespace BrabeVel

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading.Tasks;
+using ProjectProperties = LandeNia.Rules.RuleProperties;
 
 namespace ZenmeTra
 {
