@@ -6,6 +6,7 @@ using EnvDTE;
 using EnvDTE80;
 using Microsoft.VisualStudio.TemplateWizard;
 using Microsoft.Win32;
+using RTXProjectWizard.Utilities;
 
 namespace RTXProjectWizard
 {

@@ -188,12 +188,12 @@ namespace RTXProjectWizard
             };
             finishbutton.ToolTip = new ToolTip
             {
-                Content = String.Format("Create a RTX64 {0} with the current settings", RTXProjectWizard.Wizard == WizardType.Application ? "application" : "RTDLL"),
+                Content = String.Format("Create a RTX64 {0} with the current settings", RTXProjectWizard.Wizard == WizardType.RTSSApplication ? "application" : "RTDLL"),
             };
             cancelbutton.ToolTip = new ToolTip { Content = "Close window without creating a project", };
 
             MainUserControl = this;
-            ApplicationImage.Source = GetImageSourceFromBitMap(RTXProjectWizard.Wizard == WizardType.Application ? Properties.Resources.rtxappwizard : Properties.Resources.rtdll_WizardBanner);
+            ApplicationImage.Source = GetImageSourceFromBitMap(RTXProjectWizard.Wizard == WizardType.RTSSApplication ? Properties.Resources.rtxappwizard : Properties.Resources.rtdll_WizardBanner);
             HelpImage.Source = GetImageSourceFromBitMap(Properties.Resources.help_icon);
             finishbutton.MouseUp += FinishButtonOnMouseUp;
             cancelbutton.MouseUp += CancelButtonClick;
@@ -262,7 +262,7 @@ namespace RTXProjectWizard
             {
                 Margin = new Thickness(20.0d, 5.0d, 0.0d, 0.0d),
                 Content = "Unicode",
-                IsChecked = Settings.Default.Unicode,
+                IsChecked = Settings.Default.Unicode == 0,
                 GroupName = "StringConvention",
                 Tag = "Unicode",
                 Cursor = Cursors.Hand,
@@ -273,7 +273,7 @@ namespace RTXProjectWizard
             {
                 Margin = new Thickness(20.0d, 5.0d, 0.0d, 0.0d),
                 Content = "MultiByte",
-                IsChecked = !Settings.Default.Unicode,
+                IsChecked = Settings.Default.Unicode == 1,
                 GroupName = "StringConvention",
                 Tag = "MultiByte",
                 Cursor = Cursors.Hand,
@@ -380,7 +380,7 @@ namespace RTXProjectWizard
             if (sendradio == null) return;
             // The choice is decided by the button's displayed text, so the Content strings must
             // stay "Unicode" and "MultiByte".
-            Settings.Default.Unicode = sendradio.Content.ToString() == "Unicode";
+            Settings.Default.Unicode = sendradio.Content.ToString() == "Unicode" ? 0 : 1;
             UpdateCurrentSettingsGui();
         }
 
@@ -538,7 +538,7 @@ namespace RTXProjectWizard
 
             // The numeric topic ids differ between application and RTDLL wizards. They are used
             // only by the 3.0 branch and are not passed on elsewhere.
-            var topic = RTXProjectWizard.Wizard == WizardType.Application ? 4001021.ToString(CultureInfo.InvariantCulture) : 4001022.ToString(CultureInfo.InvariantCulture);
+            var topic = RTXProjectWizard.Wizard == WizardType.RTSSApplication ? 4001021.ToString(CultureInfo.InvariantCulture) : 4001022.ToString(CultureInfo.InvariantCulture);
             var installed = string.Empty;
             const string DefaultKey = @"PROJECTS/Application%20Development/Developing_Applications_with_Visual_Studio.htm";
             var defKey = string.Empty;
@@ -643,7 +643,7 @@ namespace RTXProjectWizard
             Rtx64ProjectTypeTextBlock.Text = string.Format("• {0} project", Settings.Default.CPlusPlusLanguage ? "C++" : "C");
 
             // String Character Convention
-            StringConventionTextBlock.Text = string.Format("• {0}", Settings.Default.Unicode ? "Unicode" : "MultiByte");
+            StringConventionTextBlock.Text = string.Format("• {0}", Settings.Default.Unicode == 0 ? "Unicode" : "MultiByte");
 
             // Additional Libs and Headers
             var i = 0;
@@ -662,7 +662,7 @@ namespace RTXProjectWizard
             if (Settings.Default.ProvideFramework)
             {
                 List<string> framString = new List<string>();
-                if (RTXProjectWizard.Wizard == WizardType.Application)
+                if (RTXProjectWizard.Wizard == WizardType.RTSSApplication)
                 {
                     if (Settings.Default.EventServer)
                     {

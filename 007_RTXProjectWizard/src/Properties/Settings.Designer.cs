@@ -485,10 +485,10 @@ namespace RTXProjectWizard.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("True")]
-        public bool Unicode {
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int Unicode {
             get {
-                return ((bool)(this["Unicode"]));
+                return ((int)(this["Unicode"]));
             }
             set {
                 this["Unicode"] = value;
@@ -1208,6 +1208,132 @@ namespace RTXProjectWizard.Properties {
             }
             set {
                 this["RTSSAdditionalVS2015RuntimeDebugLibs"] = value;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("wprintf")]
+        public string CRTPrintf_Unicode {
+            get {
+                return ((string)(this["CRTPrintf_Unicode"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("printf")]
+        public string CRTPrintf_Ansi {
+            get {
+                return ((string)(this["CRTPrintf_Ansi"]));
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("10.0")]
+        public string SupportedWindowsSDK {
+            get {
+                return ((string)(this["SupportedWindowsSDK"]));
+            }
+            set {
+                this["SupportedWindowsSDK"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool RtNALSupport {
+            get {
+                return ((bool)(this["RtNALSupport"]));
+            }
+            set {
+                this["RtNALSupport"] = value;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RTNALSupportHeaders {
+            get {
+                return ((string)(this["RTNALSupportHeaders"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RTNALSupportLibraries_RTSS {
+            get {
+                return ((string)(this["RTNALSupportLibraries_RTSS"]));
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool RtVisionSupport {
+            get {
+                return ((bool)(this["RtVisionSupport"]));
+            }
+            set {
+                this["RtVisionSupport"] = value;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RtVisionLibs {
+            get {
+                return ((string)(this["RtVisionLibs"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RtVisionLibDir {
+            get {
+                return ((string)(this["RtVisionLibDir"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RtVisionInclude {
+            get {
+                return ((string)(this["RtVisionInclude"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RtVisionIncludeDir {
+            get {
+                return ((string)(this["RtVisionIncludeDir"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RtVisionStackReserveSize {
+            get {
+                return ((string)(this["RtVisionStackReserveSize"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RtVisionStackCommitSize {
+            get {
+                return ((string)(this["RtVisionStackCommitSize"]));
             }
         }
     }

@@ -1,0 +1,11 @@
+namespace RTXProjectWizard
+{
+    /// <summary>
+    /// The kind of project the wizard creates.
+    /// </summary>
+    public enum WizardType
+    {
+        RTSSApplication,
+        Rtdll,
+    }
+}
