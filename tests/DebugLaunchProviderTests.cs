@@ -54,7 +54,7 @@ namespace Tests
             Assert.Equal("-v", settings.Arguments);
             Assert.Equal("/l ", settings.Options);
             Assert.Equal(RtssEngine, settings.LaunchDebugEngineGuid);
-            Assert.Equal(Local.DebugLaunchOperation.CreateProcess, settings.LaunchOperation);
+            Assert.Equal(Microsoft.VisualStudio.ProjectSystem.Utilities.DebugLaunchOperation.CreateProcess, settings.LaunchOperation);
         }
 
         [Fact]
@@ -65,7 +65,7 @@ namespace Tests
             Assert.Equal("/rtss/app.rtss", settings.Executable);
             Assert.Equal("rtss-target", settings.RemoteMachine);
             Assert.Equal(RtssEngine, settings.LaunchDebugEngineGuid);
-            Assert.Equal(Local.DebugLaunchOperation.CreateProcess, settings.LaunchOperation);
+            Assert.Equal(Microsoft.VisualStudio.ProjectSystem.Utilities.DebugLaunchOperation.CreateProcess, settings.LaunchOperation);
         }
 
         [Fact]

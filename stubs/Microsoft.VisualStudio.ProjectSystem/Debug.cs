@@ -2,7 +2,6 @@
 // launch provider of 003 uses.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Microsoft.VisualStudio.ProjectSystem.Debug;
 
@@ -28,23 +27,6 @@ namespace Microsoft.VisualStudio.ProjectSystem.Debug
         string RemoteMachine { get; }
         Guid LaunchDebugEngineGuid { get; }
         DebugLaunchOperation LaunchOperation { get; }
-    }
-
-    /// <summary>
-    /// Exports a debug launch provider under the debugger name that a project's debugger rule
-    /// names.
-    /// </summary>
-    [MetadataAttribute]
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ExportDebuggerAttribute : ExportAttribute
-    {
-        public ExportDebuggerAttribute(string debuggerName)
-            : base("DebugLaunchProvider")
-        {
-            this.DebuggerName = debuggerName;
-        }
-
-        public string DebuggerName { get; }
     }
 }
 

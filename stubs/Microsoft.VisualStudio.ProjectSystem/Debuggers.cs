@@ -2,9 +2,9 @@
 // debug launch providers of 002 and 004 use.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Microsoft.VisualStudio.ProjectSystem.Debuggers;
+using Microsoft.VisualStudio.ProjectSystem.Utilities;
 using Microsoft.VisualStudio.ProjectSystem.VS.Debuggers;
 
 namespace Microsoft.VisualStudio.ProjectSystem.Debuggers
@@ -14,30 +14,13 @@ namespace Microsoft.VisualStudio.ProjectSystem.Debuggers
     {
         NoDebug = 0x1,
     }
-
-    public enum DebugLaunchOperation
-    {
-        CreateProcess = 1,
-    }
 }
 
 namespace Microsoft.VisualStudio.ProjectSystem.Utilities
 {
-    /// <summary>
-    /// Exports a debug launch provider under the debugger name that a project's debugger rule
-    /// names.
-    /// </summary>
-    [MetadataAttribute]
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ExportDebuggerAttribute : ExportAttribute
+    public enum DebugLaunchOperation
     {
-        public ExportDebuggerAttribute(string debuggerName)
-            : base("DebugLaunchProvider")
-        {
-            this.DebuggerName = debuggerName;
-        }
-
-        public string DebuggerName { get; }
+        CreateProcess = 1,
     }
 }
 

@@ -69,6 +69,23 @@ namespace Microsoft.VisualStudio.ProjectSystem
 
         public string AppliesTo { get; }
     }
+
+    /// <summary>
+    /// Exports a debug launch provider, of either API generation, under the debugger name that a
+    /// project's debugger rule names.
+    /// </summary>
+    [MetadataAttribute]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public sealed class ExportDebuggerAttribute : ExportAttribute
+    {
+        public ExportDebuggerAttribute(string debuggerName)
+            : base("DebugLaunchProvider")
+        {
+            this.DebuggerName = debuggerName;
+        }
+
+        public string DebuggerName { get; }
+    }
 }
 
 namespace Microsoft.VisualStudio.ProjectSystem.Properties
