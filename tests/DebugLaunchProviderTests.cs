@@ -24,7 +24,14 @@ namespace Tests
             string projectFile = Path.GetTempFileName();
             new XDocument(new XElement("Project", new XElement("PropertyGroup",
                 properties.Select(p => new XElement(p.Name, p.Value))))).Save(projectFile);
-            return (T)DebugLaunchHost.Program.ComposeProvider(typeof(T).Assembly.Location, debuggerName, projectFile);
+            try
+            {
+                return (T)DebugLaunchHost.Program.ComposeProvider(typeof(T).Assembly.Location, debuggerName, projectFile);
+            }
+            finally
+            {
+                File.Delete(projectFile);
+            }
         }
 
         private static LocalSettings QueryLocal(Local.DebugLaunchOptions options, params (string, string)[] properties)
