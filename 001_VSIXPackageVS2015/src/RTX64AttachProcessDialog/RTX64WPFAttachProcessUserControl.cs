@@ -651,7 +651,7 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             // so the local branch below is taken.
             if (IsLocalIpAddress(IpAddress))
             {
-                ComputerNameText.Text = Environment.MachineName;
+                ComputerNameText.Text = IpAddress = Environment.MachineName;
             }
 
             if (IpAddress.Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase))

@@ -151,6 +151,9 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
         private static bool
                                     IsVS2019 = false;
 
+        private static bool
+                                    IsVS2022 = false;
+
         /// <summary>
         /// This is set on Loaded. LoadDataGrid reads its Dispatcher to decide whether to marshal,
         /// so LoadDataGrid must not run before Loaded.
@@ -213,12 +216,15 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
                 }
 
                 // Without a DTE no version filter applies. With one, the msvsmon version must
-                // contain "16", "15" or "14" for the matching running version. Because this is a
-                // substring test, "14" also matches inside a longer string such as "1.14".
+                // contain "17", "16", "15" or "14" for the matching running version. Because this
+                // is a substring test, "14" also matches inside a longer string such as "1.14".
                 if (Dte != null)
                 {   // Only include this entry if it was from a msvsmon same as our connected version.
-                    // Versions  15 for VS2017 : 14 for  VS2015.
-                    if ((newItem.RawMachineInfo.MSVSVersion.Contains ("16") &&
+                    // Versions  17 for VS2022 : 16 for VS2019 : 15 for VS2017 : 14 for  VS2015.
+                    if ((newItem.RawMachineInfo.MSVSVersion.Contains ("17") &&
+                         IsVS2022)
+                     ||
+                        (newItem.RawMachineInfo.MSVSVersion.Contains ("16") &&
                          IsVS2019)
                      ||
                         (newItem.RawMachineInfo.MSVSVersion.Contains ("15") &&
@@ -335,6 +341,7 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
             IsVS2015 = Dte.Version.StartsWith ("14.0");
             IsVS2017 = Dte.Version.StartsWith ("15.0");
             IsVS2019 = Dte.Version.StartsWith ("16.0");
+            IsVS2022 = Dte.Version.StartsWith ("17.0");
 
             try
             {

@@ -612,11 +612,10 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             }
 
             // A host that resolves to loopback or one of this machine's addresses is rewritten to
-            // the machine name, but address keeps its old value, so the name check below still
-            // sees the typed text.
+            // the machine name, so the local branch below is taken.
             if (IsLocalIpAddress(address))
             {
-                ComputerNameText.Text = Environment.MachineName;
+                ComputerNameText.Text = address = Environment.MachineName;
             }
 
             if (address.Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase))
