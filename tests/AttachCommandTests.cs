@@ -8,7 +8,7 @@ namespace Tests
 {
     /// <summary>
     /// The attach command's runtime rule in both extensions, read from Mono's registry moved to a
-    /// temporary folder.
+    /// temporary folder, and their remote debug service client.
     /// </summary>
     public class AttachCommandTests
     {
@@ -42,6 +42,22 @@ namespace Tests
                     key.SetValue("RuntimeVersion", version);
                     Assert.True(allowed == allowAttachDialog(), version);
                 }
+            }
+        }
+
+        [Theory]
+        [MemberData(nameof(Packages))]
+        public void RemoteQueriesWithoutADiscoveredServiceReportFailure(Type package)
+        {
+            Type findService = package.Assembly.GetType("RTXDebuggerFindService.Rtx64FindService");
+            using (var service = (IDisposable)Activator.CreateInstance(findService, "10.0.0.1", 1.0))
+            {
+                Func<string, object> call = name => findService.GetMethod(name).Invoke(service, null);
+
+                Assert.Null(findService.GetMethod("GetRtxUri").Invoke(service, new object[] { "10.0.0.1" }));
+                Assert.Equal("", call("GetRemoteRtxStatus"));
+                Assert.Null(call("GetRemoteRtxVersion"));
+                Assert.Null(call("GetRemoteRtxProcesses"));
             }
         }
     }

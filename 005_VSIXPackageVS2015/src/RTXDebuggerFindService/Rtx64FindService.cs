@@ -8,14 +8,15 @@ namespace RTXDebuggerFindService
 {
     /// <summary>
     /// Finds the debug service for one IP address through UDP discovery, then calls it. Discovery
-    /// state is static, so every instance shares the address, the result and the cancellation
-    /// source. The latest constructor's values are the ones used.
+    /// state is static, so every instance shares the address and the result. The latest
+    /// constructor's values are the ones used; each search waits on a cancellation source of its
+    /// own.
     /// </summary>
     class Rtx64FindService : IDisposable
     {
         private static DiscoveryClient discoveryClient;
         private static EndpointAddress RtxdbgserviceAddress;
-        private static CancellationTokenSource cts;
+        private CancellationTokenSource cts;
         private static string _IpAddressToFind;
         private double _timeoutinsec;
         private BasicHttpBinding BasicHttpBinding;
@@ -26,8 +27,8 @@ namespace RTXDebuggerFindService
             Dispose(true);
         }
         /// <summary>
-        /// Clears the shared search settings and disposes the shared cancellation source, which
-        /// affects every instance.
+        /// Clears the shared search settings, disposes this instance's cancellation source and
+        /// closes the service client.
         /// </summary>
         private void Dispose(bool disposing)
         {
@@ -35,6 +36,8 @@ namespace RTXDebuggerFindService
             IpAddressToFind = null;
             TimeOutInSeconds = 0.0;
             cts.Dispose();
+            if (RtServiceclient != null)
+                RtServiceclient.Abort();
         }
         private double TimeOutInSeconds
         {
@@ -74,20 +77,24 @@ namespace RTXDebuggerFindService
         }
 
 
+        /// <summary>
+        /// Each search hands its own cancellation source to FindAsync as the user state, so the
+        /// handlers end the wait of the search that raised them.
+        /// </summary>
         private static void discoveryClient_FindCompleted(object sender, FindCompletedEventArgs e)
         {
-            cts.Cancel();
+            ((CancellationTokenSource)e.UserState).Cancel();
         }
         /// <summary>
-        /// Matching is a substring test on the address text. The first match is stored and ends the
-        /// wait in FindService.
+        /// The endpoint's host must equal the address searched for. The first match is stored and
+        /// ends the wait in FindService.
         /// </summary>
         private static void discoveryClient_FindProgressChanged(object sender, FindProgressChangedEventArgs e)
         {
-            if (e.EndpointDiscoveryMetadata.Address.ToString().Contains(IpAddressToFind))
+            if (string.Equals(e.EndpointDiscoveryMetadata.Address.Uri.Host, IpAddressToFind, StringComparison.OrdinalIgnoreCase))
             {
                 RtxdbgserviceAddress = e.EndpointDiscoveryMetadata.Address;
-                cts.Cancel();
+                ((CancellationTokenSource)e.UserState).Cancel();
             }
         }
         /// <summary>
@@ -105,6 +112,9 @@ namespace RTXDebuggerFindService
 
             discoveryClient.FindCompleted += discoveryClient_FindCompleted;
             discoveryClient.FindProgressChanged += discoveryClient_FindProgressChanged;
+            // A source that an earlier search cancelled would end this wait at once.
+            cts.Dispose();
+            cts = new CancellationTokenSource();
             var token = cts.Token;
 
             // Cleared before the search so an earlier result is not reported for this one.
@@ -117,18 +127,18 @@ namespace RTXDebuggerFindService
         }
         /// <summary>
         /// The client is created on first use with the address discovery stored at that moment, and
-        /// it is reused afterwards. A failed call returns null here, "" for the status and null for
-        /// the process list.
+        /// it is reused afterwards. A failed call, or one made when discovery found no service,
+        /// returns null here, "" for the status and null for the process list.
         /// </summary>
         public string GetRemoteRtxVersion()
         {
             string result = null;
-            if ((RtServiceclient == null) && (BasicHttpBinding != null))
-            {
-                RtServiceclient = new RtServiceClient(BasicHttpBinding, RtxdbgserviceAddress);
-            }
             try
             {
+                if ((RtServiceclient == null) && (BasicHttpBinding != null))
+                {
+                    RtServiceclient = new RtServiceClient(BasicHttpBinding, RtxdbgserviceAddress);
+                }
                 result = RtServiceclient.RtDbgGetRtxVersion();
             }
             catch (Exception) { }
@@ -137,12 +147,12 @@ namespace RTXDebuggerFindService
         public string GetRemoteRtxStatus()
         {
             string result = "";
-            if ((RtServiceclient == null) && (BasicHttpBinding != null))
-            {
-                RtServiceclient = new RtServiceClient(BasicHttpBinding, RtxdbgserviceAddress);
-            }
             try
             {
+                if ((RtServiceclient == null) && (BasicHttpBinding != null))
+                {
+                    RtServiceclient = new RtServiceClient(BasicHttpBinding, RtxdbgserviceAddress);
+                }
                 result = RtServiceclient.RtDbgGetSubsystemState();
             }
             catch (Exception) { }
@@ -150,12 +160,12 @@ namespace RTXDebuggerFindService
         }
         public RtProcesses[] GetRemoteRtxProcesses()
         {
-            if ((RtServiceclient == null) && (BasicHttpBinding != null))
-            {
-                RtServiceclient = new RtServiceClient(BasicHttpBinding, RtxdbgserviceAddress);
-            }
             try
             {
+                if ((RtServiceclient == null) && (BasicHttpBinding != null))
+                {
+                    RtServiceclient = new RtServiceClient(BasicHttpBinding, RtxdbgserviceAddress);
+                }
                 return RtServiceclient.RtDbgEnumProcess();
             }
             catch (Exception) { }

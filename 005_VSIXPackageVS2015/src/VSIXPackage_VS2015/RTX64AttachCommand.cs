@@ -198,8 +198,10 @@ namespace VSIXPackage_VS2015
         /// </summary>
         private static bool IsSubsystemStarted()
         {
-            var scRtxService = new ServiceController("RTX64Server");
-            return ServiceControllerStatus.Running == scRtxService.Status;
+            using (var scRtxService = new ServiceController("RTX64Server"))
+            {
+                return ServiceControllerStatus.Running == scRtxService.Status;
+            }
         }
 
         /// <summary>
@@ -322,6 +324,7 @@ namespace VSIXPackage_VS2015
                     {
                         // Shown to the user, then rethrown to the command's caller.
                         MessageBox.Show("An unexpected error has occurred \n" + ex.Message + "\n " + ex.StackTrace + "\n It is recommended that you close and reopen the RTSS Attach Process.", "RTSS Attach Process", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        RTX64AttachProcessDialog.RTX64WPFAttachProcessUserControl.NativeMethods.UtilPlatformDetach();
                         throw;
                     }
                 }

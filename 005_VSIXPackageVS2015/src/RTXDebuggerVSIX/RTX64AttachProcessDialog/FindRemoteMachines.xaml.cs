@@ -184,9 +184,9 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
                                     ParentWindow = null;
 
         /// <summary>
-        /// This is the native add and remove callback. A bye message removes the matching endpoint.
-        /// Any other message adds the machine if it is new, matches the running version, and has an
-        /// IP taken from its transport.
+        /// This is the native add and remove callback, run on the UI thread. A bye message removes
+        /// the matching endpoint. Any other message adds the machine if it is new, matches the
+        /// running version, and has an IP taken from its transport.
         /// </summary>
         public static void
         NewItemInList (NativeMethods.DBG_MSVSMON_RETURN retvar,
@@ -267,18 +267,19 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
         BuildAndUpdateRemoteMachineListAsync ()
         //------------------------------------------
         {
-            // CleanupThreads only calls UtilEndWSDiscovery once this flag is true again at the end
-            // of this method.
+            // While this flag is false, CleanupThreads calls UtilEndWSDiscovery to end the
+            // discovery that this method starts.
             DiscoveryThreadExited = false;
 
             uint retVal = 0;
 
-            // If initialization fails, the method returns before DiscoveryThreadExited is set, so
+            // If initialization fails, DiscoveryThreadExited is set before the method returns, so
             // CleanupThreads will not call the end routine.
             retVal = NativeMethods.UtilInitWSDiscovery ();
 
             if (retVal != 0)
             {
+                DiscoveryThreadExited = true;
                 MessageBox.Show (string.Format ("Error initializing the Remote Machines find routine: {0}", retVal));
                 return;
             }
@@ -353,8 +354,9 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
             }
 
             // Created here in the constructor, before Loaded starts discovery, so the native side
-            // is never given a null callback.
-            functionDelegate = new NativeMethods.pfnAddRemovecb (NewItemInList);
+            // is never given a null callback. Native code calls it on a discovery thread, so it
+            // posts the change to the UI thread, where the grid reads the list.
+            functionDelegate = (retvar, isByeMessage) => ThreadHelper.Generic.BeginInvoke (() => NewItemInList (retvar, isByeMessage));
 
             GC.KeepAlive (functionDelegate);
         }
@@ -369,7 +371,7 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
 
             uint retVal = 0;
 
-            if (DiscoveryThreadExited) // have to signal to get recalled...
+            if (! DiscoveryThreadExited) // have to signal to get recalled...
             {
                 if ((retVal = NativeMethods.UtilEndWSDiscovery ()) != 0)
                 {

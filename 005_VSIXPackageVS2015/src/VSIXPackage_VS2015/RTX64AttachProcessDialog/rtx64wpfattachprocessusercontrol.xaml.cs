@@ -419,10 +419,16 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             return bRetVal;
         }
 
+        private static bool UnHandledExceptionsAttached = false;
+
         private static void AttachUnHandledExceptions()
         {
-            // Registered on each construction, so a handler is added every time a control is
-            // created and earlier handlers remain on the application.
+            // Registered once for the application, however many controls are created.
+            if (UnHandledExceptionsAttached)
+            {
+                return;
+            }
+            UnHandledExceptionsAttached = true;
             Application.Current.DispatcherUnhandledException += async (sender, args) =>
             {
                 var messageBoxResult = MessageBoxResult.Yes;
@@ -655,8 +661,9 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                     UpdateControl(address, port);
                     return;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(string.Format("Error occured {0}", ex.Message));
                     return;
                 }
                 finally
