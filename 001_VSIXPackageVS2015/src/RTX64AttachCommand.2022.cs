@@ -334,9 +334,10 @@ namespace VSIXPackage_VS2015
 						// Cleanup the utility
 						if (useOldAttachDialog)
 						{
-							// Unloads after the error, then falls through to the final detach as
-							// well.
-							DebuggerUtilUnload();
+							// Returns early after a successful unload, which already detached;
+							// otherwise the detach below still runs.
+							if (DebuggerUtilUnload())
+								return;
 						}
 					}
 					catch (Exception ex)

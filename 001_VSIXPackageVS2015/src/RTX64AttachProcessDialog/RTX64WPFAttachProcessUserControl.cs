@@ -267,6 +267,11 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             IntPtr pEnumProcesses = IntPtr.Zero;
             List<RtProcessItem> LocalProcessList = new List<RtProcessItem>();
 
+            // The local list takes the place of any remote one, so refresh no longer lists the
+            // remote host cached by UpdateControl.
+            MSVSComputerIP = null;
+            MSVSComputerPort = null;
+
             try
             {
                 bool ShowAllProcesses;
@@ -389,7 +394,7 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             RtProcesses.Clear();
 
             // A cached remote host takes priority; the typed computer name is used only when no
-            // remote host has been listed yet.
+            // remote host has been listed since the local list was last shown.
             if (!string.IsNullOrWhiteSpace(MSVSComputerIP) && !string.IsNullOrWhiteSpace(MSVSComputerPort))
             {
                 UpdateControl(MSVSComputerIP, MSVSComputerPort);
@@ -473,10 +478,16 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             }
         }
 
+        private static bool UnHandledExceptionsAttached = false;
+
         private static void AttachUnHandledExceptions()
         {
-            // The handler is added on each construction and never removed, so every dialog
-            // instance adds another handler to the application.
+            // The handler is added once for the application, however many dialogs are opened.
+            if (UnHandledExceptionsAttached)
+            {
+                return;
+            }
+            UnHandledExceptionsAttached = true;
             Application.Current.DispatcherUnhandledException += async (sender, args) =>
             {
                 MessageBoxResult result = MessageBoxResult.Yes;
