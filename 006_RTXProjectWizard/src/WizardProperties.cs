@@ -82,20 +82,26 @@ namespace RTXProjectWizard
 						{
 							// The comparison starts from 0.0. Subkeys without a parsable
 							// "SDKVersion" value are skipped, and if none parse, the cached result
-							// is 0.0.
-							var ver = new Version(0, 0);
-							foreach (var versionString in subKey.GetSubKeyNames())
+							// is 0.0. Without the key nothing is cached and the error below is thrown.
+							if (subKey != null)
 							{
-								Version newVer;
-								if (Version.TryParse((string)subKey.OpenSubKey(versionString).GetValue("SDKVersion"), out newVer))
+								var ver = new Version(0, 0);
+								foreach (var versionString in subKey.GetSubKeyNames())
 								{
-									if (newVer > ver)
+									Version newVer;
+									using (var versionKey = subKey.OpenSubKey(versionString))
 									{
-										ver = newVer;
+										if (Version.TryParse((string)versionKey.GetValue("SDKVersion"), out newVer))
+										{
+											if (newVer > ver)
+											{
+												ver = newVer;
+											}
+										}
 									}
 								}
+								_latestVer = ver;
 							}
-							_latestVer = ver;
 						}
 					}
 				}
@@ -246,8 +252,9 @@ namespace RTXProjectWizard
 					replacementsDictionary.Add("$VS2015_LIB_CPP_RUNTIME_DEBUG$", "");
 				}
 
-				// Support Windows SDK 8.1 for anything older than VS 2019.
-				if (ver.Major < 16)
+				// Support Windows SDK 8.1 for anything older than VS 2019. A version that does not
+				// parse is judged by its starting elements, as above.
+				if ((ver != null) ? (ver.Major < 16) : (Dte.Version.StartsWith("14.0") || Dte.Version.StartsWith("15.0")))
 				{
 					Properties.Settings.Default.SupportedWindowsSDK = "8.1";
 				}
