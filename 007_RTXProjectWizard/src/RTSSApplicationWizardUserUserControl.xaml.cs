@@ -430,10 +430,21 @@ namespace RTXProjectWizard
         {
             var width = bitmap.Width;
             var height = bitmap.Height;
-            // GetHbitmap creates a GDI handle that this method never frees, so each call uses one
-            // GDI handle. The source is sized to match the bitmap's own width and height.
-            return Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(width, height));
+            // GetHbitmap creates a GDI handle, freed once the source holds its own copy. The
+            // source is sized to match the bitmap's own width and height.
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(width, height));
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private static void FinishButtonOnMouseUp(object sender, RoutedEventArgs e)
         {
@@ -622,8 +633,8 @@ namespace RTXProjectWizard
         {
             // RTX64 Version
             string version;
-            // A missing SDK version reports an error and closes the dialog with OK rather than
-            // Cancel. Execution still continues through the rest of this method on the closing
+            // A missing SDK version reports an error and cancels the dialog, so no project is
+            // created. Execution still continues through the rest of this method on the closing
             // window.
             if (RTX64VersionDictionary.TryGetValue((Sdks.SDKVersion)Settings.Default.SdkVersion, out version))
             {
@@ -632,7 +643,7 @@ namespace RTXProjectWizard
             else
             {
                 Utilities.Error.DisplayError("Can not find an installed RTX64 SDK!");
-                WizardForm.MainWindow.DialogResult = DialogResult.OK;
+                WizardForm.MainWindow.DialogResult = DialogResult.Cancel;
                 WizardForm.MainWindow.Close();
             }
 

@@ -1109,8 +1109,8 @@ namespace RTXProjectWizard.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("\r\n    // for event server thread code\r\n    if (!(RtCloseHandle(hEvent1) || RtClose" +
-            "Handle(hEvent2)))\r\n    {\r\n        // $RTPRINTF$(_T(\"RtCloseHandle error = %d\\n\",GetLastEr" +
+        [global::System.Configuration.DefaultSettingValueAttribute("\r\n    // for event server thread code\r\n    if (!RtCloseHandle(hEvent1) | !RtClose" +
+            "Handle(hEvent2))\r\n    {\r\n        // $RTPRINTF$(_T(\"RtCloseHandle error = %d\\n\",GetLastEr" +
             "ror()));\r\n        // TO DO:  your exception code here\r\n        $ERROR_EXIT$;\r\n    }")]
         public string EventServerEnd {
             get {
