@@ -140,7 +140,8 @@ namespace BrabeVel
                 StringBuilder sbCommand = new StringBuilder();
                 StringBuilder sbArgs = new StringBuilder();
 
-                string rtssrunLocation = System.Environment.GetEnvironmentVariable("Rtx64Dir").ToString();
+                string rtssrunLocation = System.Environment.GetEnvironmentVariable("Rtx64Dir")
+                    ?? throw new Exception("The Rtx64Dir environment variable is not set, so Rtssrun.exe cannot be found.");
                 // The format adds no separator, so Rtx64Dir must end with a backslash.
                 sbCommand.AppendFormat("{0}bin\\Rtssrun.exe", rtssrunLocation);
                 sbArgs.AppendFormat("\"{0}\" {1}", DebugTarget.Executable, DebugTarget.Arguments);

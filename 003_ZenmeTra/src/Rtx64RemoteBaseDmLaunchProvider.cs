@@ -168,8 +168,9 @@ namespace ZenmeTra
                 StringBuilder execArgs = new StringBuilder();
                 // The root directory comes from the Rtx64Dir environment variable and is joined
                 // without a separator, so the value must end in a backslash. If the variable is
-                // unset, ToString is called on null and throws before launch.
-                execFile.AppendFormat("{0}bin\\Rtssrun.exe", System.Environment.GetEnvironmentVariable("Rtx64Dir").ToString());
+                // unset, the launch stops with a message that says so.
+                execFile.AppendFormat("{0}bin\\Rtssrun.exe", System.Environment.GetEnvironmentVariable("Rtx64Dir")
+                    ?? throw new Exception("The Rtx64Dir environment variable is not set, so Rtssrun.exe cannot be found."));
                 execArgs.AppendFormat("\"{0}\" {1}", settings.Executable, settings.Arguments);
 
                 settings.Arguments = execArgs.ToString();
