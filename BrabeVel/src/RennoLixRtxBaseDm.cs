@@ -167,7 +167,7 @@ namespace BrabeVel
                 try
                 {
                     String[] asParams;
-                    ulong aum = 0;
+                    ulong affinityMask = 0;
                     // Affinity is a comma-separated list of processor numbers, and empty entries
                     // are ignored. For example "1,3" gives mask 2 + 8 = 10, written as "/a 10".
                     asParams = (await rtx64DebugProperties.Rtx64LocalDebuggerAffinity.GetEvaluatedValueAtEndAsync()).Split(new char[] { ',' });
@@ -178,7 +178,7 @@ namespace BrabeVel
                         {
                             // The shift count on a ulong is taken mod 64, so processor 64 sets bit
                             // 0 again; a negative number also wraps.
-                            aum |= (((ulong)1) << processor);
+                            affinityMask |= (((ulong)1) << processor);
                         }
                         else
                         {
@@ -187,7 +187,7 @@ namespace BrabeVel
                             throw new System.IO.InvalidDataException("Cannot parse affinity mask string, Please check the TeldaLix Local Debugger Settings");
                         }
                     }
-                    OptionsString.Append(string.Format("/a {0} ", aum));
+                    OptionsString.Append(string.Format("/a {0} ", affinityMask));
                 }
                 catch (System.Exception ex)
                 {
@@ -203,12 +203,12 @@ namespace BrabeVel
             try
             {
                 string MSpaceCommit_String = await rtx64DebugProperties.Rtx64LocalDebuggerMSpaceCommit.GetEvaluatedValueAtEndAsync();
-                int commitSize;
-                if (int.TryParse(MSpaceCommit_String, out commitSize) == true)
+                int mSpaceSize;
+                if (int.TryParse(MSpaceCommit_String, out mSpaceSize) == true)
                 {
                     // A blank commit size leaves /c out, and only non-blank text that does not
                     // parse is an error.
-                    OptionsString.Append(string.Format("/c {0} ", commitSize));
+                    OptionsString.Append(string.Format("/c {0} ", mSpaceSize));
                 }
                 else
                 {
@@ -219,10 +219,10 @@ namespace BrabeVel
                 //  MSpace Expand
                 string MSpaceExpand_String = await rtx64DebugProperties.Rtx64LocalDebuggerMSpaceExpand.GetEvaluatedValueAtEndAsync();
                 // The expand size follows the same rule: blank leaves /e out and bad text throws.
-                commitSize = 0;
-                if (int.TryParse(MSpaceExpand_String, out commitSize) == true)
+                mSpaceSize = 0;
+                if (int.TryParse(MSpaceExpand_String, out mSpaceSize) == true)
                 {
-                    OptionsString.Append(string.Format("/e {0} ", commitSize));
+                    OptionsString.Append(string.Format("/e {0} ", mSpaceSize));
                 }
                 else
                 {
