@@ -1,5 +1,5 @@
 // Stand-in for the Visual Studio project system, newer API generation (Debug): what the debug
-// launch provider of 003 uses.
+// launch provider of ZenmeTra uses.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
