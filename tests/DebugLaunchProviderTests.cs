@@ -99,7 +99,7 @@ namespace Tests
             var other = QueryZenmeTra(0, ("Rtx64RemoteDebuggerCommand", "$(OutDir)"), ("OutDir", "/out"), ("TargetPath", "/out/app.rtss"));
             Assert.Equal(Path.GetFullPath("$(OutDir)"), other.Executable);
 
-            // 004 takes the target path whenever the command evaluates empty.
+            // LandeNia takes the target path whenever the command evaluates empty.
             var always = QueryLandeNia(("Rtx64RemoteDebuggerCommand", "$(OutDir)"), ("OutDir", "/out"), ("TargetPath", "/out/app.rtss"));
             Assert.Equal("/out/app.rtss", always.Executable);
         }

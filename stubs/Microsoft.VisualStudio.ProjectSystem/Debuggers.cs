@@ -1,5 +1,5 @@
 // Stand-in for the Visual Studio project system, older API generation (Debuggers): what the
-// debug launch providers of BrabeVel and 004 use.
+// debug launch providers of BrabeVel and LandeNia use.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
