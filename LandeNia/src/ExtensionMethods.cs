@@ -20,7 +20,7 @@ namespace LandeNia
                 throw new ArgumentNullException("value");
             }
 
-            var sdebugTargetOut = new DebugLaunchSettings(value.LaunchOptions)
+            var debugTargetOut = new DebugLaunchSettings(value.LaunchOptions)
             {
                 Arguments = value.Arguments,
                 CurrentDirectory = value.CurrentDirectory,
@@ -44,17 +44,17 @@ namespace LandeNia
             // adding to the copy does not change the source.
             foreach (var additionalDebugEngine in value.AdditionalDebugEngines)
             {
-                sdebugTargetOut.AdditionalDebugEngines.Add(additionalDebugEngine);
+                debugTargetOut.AdditionalDebugEngines.Add(additionalDebugEngine);
             }
 
             foreach (var environment in value.Environment)
             {
                 // Indexer assignment means a repeated key keeps the last value rather than
                 // throwing.
-                sdebugTargetOut.Environment[environment.Key] = environment.Value;
+                debugTargetOut.Environment[environment.Key] = environment.Value;
             }
 
-            return sdebugTargetOut;
+            return debugTargetOut;
         }
 
 
