@@ -40,14 +40,14 @@ namespace VSIXPackage_VS2015
 
 		private void btn_Cancel_Click(object sender, System.EventArgs e)
 		{
-                        DialogResult = System.Windows.Forms.DialogResult.Cancel; ;
+			DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			Close();
 		}
 
 		/// <summary>
 		/// FormClosing handler that copies the text box whatever the dialog result.
 		/// </summary>
-		private void Rtx64AttachPid(object sender, System.Windows.Forms.FormClosingEventArgs e)
+		private void RTX64AttachPid_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
 			Rtx64Pid = txt_AttachPid.Text;
 		}
@@ -132,7 +132,7 @@ namespace VSIXPackage_VS2015
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
 			this.Text = "RTX64AttachPid";
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Rtx64AttachPid);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.RTX64AttachPid_FormClosing);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 

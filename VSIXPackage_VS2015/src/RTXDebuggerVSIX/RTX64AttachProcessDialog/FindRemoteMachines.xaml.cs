@@ -249,7 +249,7 @@ namespace RTXDebuggerVSIX.RTX64AttachProcessDialog
 
                     if (parser != null)
                     {
-                        newItem.RawMachineInfo.MSVSIp = parser[0] ?? parser[0];
+                        newItem.RawMachineInfo.MSVSIp = parser[0];
                     }
                 }
 

@@ -999,7 +999,7 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
 
         private static string GetRegValue(string RegVal)
         {
-            string w = null;
+            string regValue = null;
 
             try
             {
@@ -1009,35 +1009,35 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                     {
                         using (RegistryKey rKey = localKey.OpenSubKey(@"Software\rennolix\RTX64"))
                         {
-                            object v = rKey.GetValue(RegVal);
-                            if (v != null)
+                            object value = rKey.GetValue(RegVal);
+                            if (value != null)
                             {
-                                w = v.ToString(); ;
+                                regValue = value.ToString();
                             }
-                            return w;
+                            return regValue;
                         }
                     }
                 }
             }
             catch (Exception)
             {
-                return w;
+                return regValue;
             }
 
-            return w;
+            return regValue;
         }
 
         private void UpdateControl(string IpAddress, string Port)
         {
-            double timeoutInMin = (double)5;
+            double timeoutInSec = 5;
 
             string val = GetRegValue("RemoteDebuggerVSTimeSpan");
             if (!String.IsNullOrEmpty(val))
             {
-                timeoutInMin = Convert.ToDouble(val);
+                timeoutInSec = Convert.ToDouble(val);
             }
 
-            Rtx64FindService RteFindRtssServiceObj = new Rtx64FindService(IpAddress, timeoutInMin);
+            Rtx64FindService RteFindRtssServiceObj = new Rtx64FindService(IpAddress, timeoutInSec);
             Thread findService = new Thread(RteFindRtssServiceObj.FindService);
             findService.Start();
             // Join makes the search synchronous, so the UI thread blocks until FindService
