@@ -294,7 +294,7 @@ namespace VSIXPackage_VS2015
 						bstrExe = dlg.Rtx64ProcessName,
 						// DLO_AlreadyRunning = 1
 						dlo = (uint)DEBUG_LAUNCH_OPERATION.DLO_AlreadyRunning,
-						LaunchFlags = 0x200008u,
+						LaunchFlags = (uint)__VSDBGLAUNCHFLAGS.DBGLAUNCH_DetachOnStop | 0x200000u,
 						// Save the process Id to the relevant field
 						dwProcessId = (uint)Convert.ToInt32(processId),
 						// Pass the processId as an option so that attach is automatically initiated.
@@ -306,7 +306,7 @@ namespace VSIXPackage_VS2015
 
 					// One result slot per target; the count passed to LaunchDebugTargets4 must
 					// equal this length.
-					var targetInfo = new VsDebugTargetProcessInfo[new[] { data }.Length];
+					var targetInfo = new VsDebugTargetProcessInfo[1];
 					// Launch the debugger
 					try
 					{
