@@ -812,9 +812,9 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                         continue;
                     }
 
-                    NativeMethods.DBG_MSVSMON_RETURN retval1 = (NativeMethods.DBG_MSVSMON_RETURN)Marshal.PtrToStructure(
+                    NativeMethods.DBG_MSVSMON_RETURN info = (NativeMethods.DBG_MSVSMON_RETURN)Marshal.PtrToStructure(
                                                             pMsvsmonRetdata, typeof(RTX64WPFAttachProcessUserControl.NativeMethods.DBG_MSVSMON_RETURN));
-                    if (retval1.MSVSIsBye == TRUE)
+                    if (info.MSVSIsBye == TRUE)
                     {
                         continue;   // Shouldn't happen, but we won't stop, who knows
                     }
@@ -823,9 +823,9 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                         bool IsIpMatch = false;
 
                         // If the computername is not matched, also match the ComputerNameText Textbox Content against the IP addr of the remote computer
-                        if (retval1.RemoteTransport.Contains(':'))  // IF the address contains a : then remove any port numbers and match against IP address
+                        if (info.RemoteTransport.Contains(':'))  // IF the address contains a : then remove any port numbers and match against IP address
                         {
-                            string[] IpComponents = retval1.RemoteTransport.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] IpComponents = info.RemoteTransport.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
                             if (IpComponents.Length == 2)
                             {
                                 IPAddress p1, p2;
@@ -839,11 +839,11 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                         // A host is accepted only when its name or address matches and its version
                         // string contains the running Visual Studio version, so remote debuggers
                         // for other versions are skipped.
-                        if (((retval1.MSVSCompName.Equals(MSVSCompNameToSearch, StringComparison.OrdinalIgnoreCase)) || IsIpMatch) &&
-                            (retval1.MSVSVersion.Contains(VSVersionNumToSearch)) &&
+                        if (((info.MSVSCompName.Equals(MSVSCompNameToSearch, StringComparison.OrdinalIgnoreCase)) || IsIpMatch) &&
+                            (info.MSVSVersion.Contains(VSVersionNumToSearch)) &&
                             (Msvsmonlist.Count == 0))
                         {
-                            Msvsmonlist.Add(retval1);
+                            Msvsmonlist.Add(info);
                             break;
                         }
                     }
@@ -868,16 +868,16 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             {
                 lock (_syncLock)
                 {
-                    NativeMethods.DBG_MSVSMON_RETURN t = Msvsmonlist.First();
+                    NativeMethods.DBG_MSVSMON_RETURN msvsInfo = Msvsmonlist.First();
                     Msvsmonlist.Clear();
 
                     // Transport was returned, but no actual port number was returned.
                     // so we attempt to parse IP addr and port from transport.
-                    string[] result = t.RemoteTransport.Split(':');
+                    string[] result = msvsInfo.RemoteTransport.Split(':');
 
-                    if (result.Length == 2 && (t.MSVSPort != 0))
+                    if (result.Length == 2 && (msvsInfo.MSVSPort != 0))
                     {
-                        UpdateControl(result[0], t.MSVSPort.ToString());
+                        UpdateControl(result[0], msvsInfo.MSVSPort.ToString());
                     }
                     else
                     {
@@ -985,8 +985,8 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
             {
                 if (rtxService.GetRemoteRtxStatus().Equals("STARTED", StringComparison.OrdinalIgnoreCase))
                 {
-                    RtProcesses[] retval = rtxService.GetRemoteRtxProcesses();
-                    if (retval != null)
+                    RtProcesses[] remoteProcesses = rtxService.GetRemoteRtxProcesses();
+                    if (remoteProcesses != null)
                     {
                         if (ProcessDatagrid.Items.Count != 0)
                         {
@@ -1001,7 +1001,7 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                         // Is Show All Processes set?
                         bool ShowAllProcesses = ((ShowAllProcessesCheckBox.IsChecked == true));
 
-                        for (int i = 0; i < retval.Length; ++i)
+                        for (int i = 0; i < remoteProcesses.Length; ++i)
                         {
                             bool showThis = true;
                             // filter if not set to show all gui processes, to avoid showing MonitorNal.rtss and rttcpip.rtss and so on.
@@ -1010,7 +1010,7 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                                 foreach (string filterString in HiddenProcessList)
                                 {
                                     // using contains to take into account ".tmp.rtss" suffix sometimes added to rttcpip.rtss
-                                    if (retval[i].ProcessName.ToLower().Contains(filterString.ToLower()))
+                                    if (remoteProcesses[i].ProcessName.ToLower().Contains(filterString.ToLower()))
                                     {
                                         showThis = false;
                                         break;
@@ -1021,8 +1021,8 @@ namespace VSIXPackage_VS2015.RTX64AttachProcessDialog
                             {
                                 // Remote rows go straight into the grid and are not added to
                                 // RtProcesses, so that list stays empty for remote hosts.
-                                ProcessDatagrid.Items.Add(new RtProcessItem(retval[i].ProcessName,
-                                    retval[i].ProcessId.ToString(), Convert.ToBoolean(retval[i].IsDebugged), true, retval[i].Flags));
+                                ProcessDatagrid.Items.Add(new RtProcessItem(remoteProcesses[i].ProcessName,
+                                    remoteProcesses[i].ProcessId.ToString(), Convert.ToBoolean(remoteProcesses[i].IsDebugged), true, remoteProcesses[i].Flags));
                             }
                         }
                         this.InvalidateVisual();
