@@ -220,14 +220,14 @@ namespace RTXProjectWizard
                 // An SDK version missing from SdkDictionary leaves sdkText null, and the item is
                 // added with empty content.
                 SdkDictionary.TryGetValue(sdkv, out sdkText);
-                var temp = new ComboBoxItem { Content = sdkText, Tag = sdkv, Cursor = Cursors.Hand };
-                temp.Selected += SDKItemOnSelected;
-                SdkComboBox.Items.Add(temp);
+                var sdkItem = new ComboBoxItem { Content = sdkText, Tag = sdkv, Cursor = Cursors.Hand };
+                sdkItem.Selected += SDKItemOnSelected;
+                SdkComboBox.Items.Add(sdkItem);
                 // Setting SelectedItem here raises Selected, which writes the same value back to
                 // Settings and refreshes the summary before the other controls have been set up.
-                if ((int)temp.Tag == Settings.Default.SdkVersion)
+                if ((int)sdkItem.Tag == Settings.Default.SdkVersion)
                 {
-                    SdkComboBox.SelectedItem = temp;
+                    SdkComboBox.SelectedItem = sdkItem;
                 }
             }
 
@@ -744,8 +744,7 @@ namespace RTXProjectWizard
 
         private static void UserControlPreviewKeyUp(object sender, KeyEventArgs e)
         {
-            var key = e.Key;
-            if (key == Key.F1)
+            if (e.Key == Key.F1)
             {
                 WizardHelp();
             }

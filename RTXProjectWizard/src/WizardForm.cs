@@ -52,7 +52,7 @@ namespace RTXProjectWizard
             ElementHost1.Name = "ElementHost1";
             System.Drawing.Rectangle screenSize = System.Windows.Forms.Screen.GetWorkingArea(this);
             ElementHost1.Size = new System.Drawing.Size(Math.Min(786, screenSize.Width - 5), Math.Min(570, screenSize.Height - 25));
-            MinimumSize = new System.Drawing.Size(600, 400); ;
+            MinimumSize = new System.Drawing.Size(600, 400);
             MaximumSize = new System.Drawing.Size(screenSize.Width - 5, screenSize.Height - 25);
             ElementHost1.TabIndex = 0;
             ElementHost1.Text = "elementHost1";
