@@ -195,11 +195,11 @@ namespace RTXProjectWizard
 
 			// We know there is at least one installed version of the SDK.
 			// Assume the latest and greatest (the SDK list has been sorted prior).
-			int lastest = (int) InstalledSdks[InstalledSdks.Count - 1];
-			Dte.StatusBar.Text = string.Format("Setting SDK version to {0}...", lastest);
+			int latest = (int) InstalledSdks[InstalledSdks.Count - 1];
+			Dte.StatusBar.Text = string.Format("Setting SDK version to {0}...", latest);
 
 			// Save configuration.
-			Properties.Settings.Default.SdkVersion = lastest;
+			Properties.Settings.Default.SdkVersion = latest;
 
 			// Set the tool/toolset settings based on the current VS version.
 			if (!String.IsNullOrEmpty(Dte.Version))
@@ -718,8 +718,6 @@ namespace RTXProjectWizard
 
 						// We have tried to replace the string. Did anything actually change?
 						madeChange = (originalString != value);
-
-						originalString = value;
 					}
 
 					// Rewriting an entry changes the dictionary, which invalidates the running
